@@ -30,9 +30,10 @@ public static class Program
             Console.WriteLine("commands: drop ROW COLUMN | drop | discard | quit");
           }
         }
-        if (command != null || View(scene) != shown)
+        string view = View(scene);
+        if (command != null || view != shown)
         {
-          shown = View(scene);
+          shown = view;
           Console.WriteLine($"{shown}\ntime  [{Bar(scene.gm.timer.timeBar)}]\nlimit [{Bar(scene.gm.timer.limitBar)}]");
         }
         Thread.Sleep(33);

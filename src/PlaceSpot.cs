@@ -21,15 +21,16 @@ public class PlaceSpot : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoi
 
     public void OnPointerEnter(PointerEventData pointerEventData)
     {
+      BoardCell cell = GetComponent<BoardCell>();
       if (Draggable.isDragging)
       {
-        if (GetComponent<BoardCell>().CanPlaceCard(pointerEventData.pointerDrag))
+        if (cell.CanPlaceCard(pointerEventData.pointerDrag))
         {
-          GetComponent<BoardCell>().TurnOn();
+          cell.TurnOn();
         }
         else
         {
-          GetComponent<BoardCell>().TurnBad();
+          cell.TurnBad();
         }
       }
     }
