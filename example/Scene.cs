@@ -157,6 +157,7 @@ public class Scene
       target?.GetComponent<IPointerEnterHandler>().OnPointerEnter(data);
       target?.GetComponent<IDropHandler>().OnDrop(data);
       card.GetComponent<IEndDragHandler>().OnEndDrag(data);
+      data.pointerDrag = null;
       target?.GetComponent<IPointerExitHandler>().OnPointerExit(data);
     }
 }

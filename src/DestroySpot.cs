@@ -24,6 +24,7 @@ public class DestroySpot : MonoBehaviour, IDropHandler, IPointerEnterHandler, IP
         Debug.Log(name + " OnDrop");
         if (eventData.pointerDrag != null) {
           Draggable.isDragging = false;
+          GameObject card = eventData.pointerDrag;
 
           cellImage.sprite = offImage;
           var sequence = DOTween.Sequence();
@@ -34,7 +35,7 @@ public class DestroySpot : MonoBehaviour, IDropHandler, IPointerEnterHandler, IP
           sequence.AppendCallback(() =>
               {
                 sound.Play();
-                Destroy(eventData.pointerDrag);
+                Destroy(card);
                 gm.CreateNewCard();
               });
 
