@@ -155,6 +155,7 @@ public class Scene
       card.GetComponent<IBeginDragHandler>().OnBeginDrag(data);
       card.GetComponent<IDragHandler>().OnDrag(data);
       target?.GetComponent<IPointerEnterHandler>().OnPointerEnter(data);
+      card.GetComponent<IPointerUpHandler>().OnPointerUp(data);
       target?.GetComponent<IDropHandler>().OnDrop(data);
       card.GetComponent<IEndDragHandler>().OnEndDrag(data);
       data.pointerDrag = null;

@@ -12,6 +12,11 @@ public interface IPointerDownHandler
     void OnPointerDown(PointerEventData eventData);
 }
 
+public interface IPointerUpHandler
+{
+    void OnPointerUp(PointerEventData eventData);
+}
+
 public interface IBeginDragHandler
 {
     void OnBeginDrag(PointerEventData eventData);
