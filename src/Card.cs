@@ -244,7 +244,7 @@ public class Card : MonoBehaviour
         sequence.Append(anim.GetComponent<RectTransform>().DOMove(positionSnap.position, 0.75f));
         sequence.Append(anim.GetComponent<RectTransform>().DOPunchScale(Vector2.one * 0.2f, 0.25f, 0, 0.2f).SetEase(Ease.InOutSine));
         sequence.Append(anim.GetComponent<RectTransform>().DOScale(Vector3.zero, 0.5f).SetEase(Ease.InSine));
-        sequence.AppendCallback(() => { callback(); });
+        sequence.AppendCallback(() => { callback(); Destroy(anim); });
         yield return sequence.Play().WaitForCompletion();
     }
 }
