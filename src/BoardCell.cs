@@ -180,8 +180,8 @@ public class BoardCell : MonoBehaviour
         if (list[(int)card.dir1].placedCard != null)
         {
           Debug.Log("CARD");
-          Card newCard = list[(int) card.dir1].placedCard.GetComponent<Card>();
-          pair1 = CheckDirectionMatch(card.dir1, newCard.dir1) || CheckDirectionMatch(card.dir1, newCard.dir2);
+          Card neighbourCard = list[(int) card.dir1].placedCard.GetComponent<Card>();
+          pair1 = CheckDirectionMatch(card.dir1, neighbourCard.dir1) || CheckDirectionMatch(card.dir1, neighbourCard.dir2);
         }
         else
         {
@@ -203,8 +203,8 @@ public class BoardCell : MonoBehaviour
         if (list[(int)card.dir2].placedCard != null)
         {
           Debug.Log("CARD");
-          Card newCard = list[(int) card.dir2].placedCard.GetComponent<Card>();
-          pair2 = CheckDirectionMatch(card.dir2, newCard.dir1) || CheckDirectionMatch(card.dir2, newCard.dir2);
+          Card neighbourCard = list[(int) card.dir2].placedCard.GetComponent<Card>();
+          pair2 = CheckDirectionMatch(card.dir2, neighbourCard.dir1) || CheckDirectionMatch(card.dir2, neighbourCard.dir2);
         }
         else
         {
